@@ -17,10 +17,10 @@ namespace SylvanasMod
         void Awake()
         {
             // Load asset bundle
-            using (var assetStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("SylvanasMod.sylv"))
+            var assetStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("SylvanasMod.sylv");
             {
-                // The stream is disposed when the using block ends, so the bundle must be fully
-                // loaded from it inside the block.
+                // The stream is not disposed: the bundle reads its assets from it (in AddSylvanas,
+                // long after Awake) for as long as the bundle is loaded.
                 var bundle = AssetBundle.LoadFromStream(assetStream);
                 // The "@SylvanasMod" prefix registered here is what the Resources.Load paths below
                 // must start with to resolve from this bundle.

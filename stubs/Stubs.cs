@@ -48,8 +48,10 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        internal string[] paths;
-        public static AssetBundle LoadFromStream(Stream stream) => new() { paths = new StreamReader(stream).ReadToEnd().Split('\n') };
+        // As in the engine, assets are read from the stream when they load, so it must stay open while the bundle is loaded.
+        Stream stream;
+        internal string[] paths { get { stream.Position = 0; return new StreamReader(stream).ReadToEnd().Split('\n'); } }
+        public static AssetBundle LoadFromStream(Stream stream) => new() { stream = stream };
     }
 
     public static class Resources

@@ -48,7 +48,7 @@ namespace SylvanasMod
     var bodyPrefab = survivorDef.bodyPrefab;
         // Passing true includes inactive renderers, so the fixed indexes below count them too; a
         // change in the body's renderer hierarchy shifts which part each index points at.
-        var mdl = bodyPrefab.GetComponentsInChildren<Renderer>(true);
+        var renderers = bodyPrefab.GetComponentsInChildren<Renderer>(true);
 
          // First we need the ModelSkinController from the engi body
          var modelSkinController = bodyPrefab.GetComponentInChildren<ModelSkinController>();
@@ -72,22 +72,22 @@ namespace SylvanasMod
                      // Each mesh replacement targets the same renderer as a RendererInfo below,
                      // pairing the mesh with its material.
                      mesh = Resources.Load<Mesh>("@SylvanasMod:Assets/SylvanasBow.mesh"),
-                     renderer = mdl[1]
+                     renderer = renderers[1]
                  },
  new SkinDef.MeshReplacement
                  {
                      mesh = Resources.Load<Mesh>("@SylvanasMod:Assets/Sylvanas.mesh"),
-                     renderer = mdl[10]
+                     renderer = renderers[10]
                  },
  new SkinDef.MeshReplacement
                  {
                      mesh = Resources.Load<Mesh>("@SylvanasMod:Assets/CloakMesh.mesh"),
-                     renderer = mdl[11]
+                     renderer = renderers[11]
                  },
  new SkinDef.MeshReplacement
                  {
                      mesh = Resources.Load<Mesh>("@SylvanasMod:Assets/BowMesh.mesh"),
-                     renderer = mdl[0]
+                     renderer = renderers[0]
                  },
              },
              Name = "SylvanasMod",
@@ -103,28 +103,28 @@ namespace SylvanasMod
                      defaultMaterial = Resources.Load<Material>("@SylvanasMod:Assets/SylvanasMat.mat"),
                      defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                      ignoreOverlays = false,
-                     renderer = mdl[1]
+                     renderer = renderers[1]
                  },
  new CharacterModel.RendererInfo
                  {
                      defaultMaterial = Resources.Load<Material>("@SylvanasMod:Assets/SylvanasMat.mat"),
                      defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                      ignoreOverlays = false,
-                     renderer = mdl[10]
+                     renderer = renderers[10]
                  },
  new CharacterModel.RendererInfo
                  {
                      defaultMaterial = Resources.Load<Material>("@SylvanasMod:Assets/SylvanasMat.mat"),
                      defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                      ignoreOverlays = false,
-                     renderer = mdl[11]
+                     renderer = renderers[11]
                  },
  new CharacterModel.RendererInfo
                  {
                      defaultMaterial = Resources.Load<Material>("@SylvanasMod:Assets/InvMat.mat"),
                      defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                      ignoreOverlays = false,
-                     renderer = mdl[0]
+                     renderer = renderers[0]
                  }
              },
              UnlockableName = "",

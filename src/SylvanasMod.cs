@@ -54,7 +54,7 @@ namespace SylvanasMod
          var modelSkinController = bodyPrefab.GetComponentInChildren<ModelSkinController>();
 
         // then the gameObject the skincontroller is attached to, we need this for rootobject
-        var result = modelSkinController.gameObject;
+        var rootObject = modelSkinController.gameObject;
  // SkinDef info
         var skinDefInfo = new LoadoutAPI.SkinDefInfo
          {
@@ -63,7 +63,7 @@ namespace SylvanasMod
                       modelSkinController.skins[0]
              },
              GameObjectActivations = new SkinDef.GameObjectActivation[0],
-             RootObject = result,
+             RootObject = rootObject,
              Icon = LoadoutAPI.CreateSkinIcon(new Color32(24, 8, 24, 255), new Color32(22, 110, 142, 255), new Color32(24, 8, 24, 255), new Color(0.56f, 0.2196f, 0.929f)),
              MeshReplacements = new SkinDef.MeshReplacement[]
              {
